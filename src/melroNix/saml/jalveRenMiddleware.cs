@@ -1,15 +1,19 @@
 using melroNix.saml.CustomerDetails;
 using melroNix.saml.LoadViews;
+using melroNix.saml.SAML;
 using melroNix.saml.Utility;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace melroNix.saml
 {
     /// <summary>
-    /// Serves the admin pages at ?ssoaction=config and hands every other request on to the host.
+    /// Serves the admin pages at ?ssoaction=config, the SP metadata at ?ssoaction=metadata and starts
+    /// SSO at ?ssoaction=login; every other request goes on to the host.
     /// </summary>
     public class jalveRenMiddleware
     {
@@ -30,6 +34,17 @@ namespace melroNix.saml
                 await AdminPages(httpContext);
                 return;
             }
+            if (ssoaction == "metadata")
+            {
+                new Metadata(configuration).display_metadata(httpContext, httpContext.Request.Query["appid"]);
+                return;
+            }
+            if (ssoaction == "login")
+            {
+                string relaystate = httpContext.Request.Query["RelayState"];
+                new AuthRequest(configuration, httpContext).LoginRequest(httpContext.Request.Query["appid"], string.IsNullOrEmpty(relaystate) ? Utils.baseurl(httpContext) : relaystate);
+                return;
+            }
             await _next(httpContext);
         }
 
@@ -43,6 +58,7 @@ namespace melroNix.saml
             string pageurl = baseurl + "?ssoaction=config";
             IFormCollection form = httpContext.Request.HasFormContentType ? await httpContext.Request.ReadFormAsync() : FormCollection.Empty;
             string option = form.ContainsKey("option") ? form["option"] : httpContext.Request.Query["option"];
+            Dictionary<string, string> fields = form.Where(field => field.Key != "option").ToDictionary(field => field.Key, field => field.Value.ToString());
 
             if (string.IsNullOrEmpty(utils.getConfig("userid")))
             {
@@ -87,6 +103,21 @@ namespace melroNix.saml
             {
                 await httpContext.SignOutAsync("moAdmin");
                 httpContext.Response.Redirect(pageurl);
+                return;
+            }
+            if (option == "saveidpconfig")
+            {
+                saveconfig.saveorupdateAppConfiguration(fields, pageurl, httpContext, configuration, _next);
+                return;
+            }
+            if (option == "savespconfig")
+            {
+                saveconfig.savespconfig(fields, pageurl, httpContext, configuration);
+                return;
+            }
+            if (option == "downloadmetadata")
+            {
+                new Metadata(configuration).download_metadata(httpContext, httpContext.Request.Query["appid"], configuration);
                 return;
             }
             await RenderView(httpContext, "AppList", ViewDataModels.GetAppListDataDictionary(baseurl, pageurl, httpContext.Request.Query["firstinstall"], httpContext, trialLicense, configuration));

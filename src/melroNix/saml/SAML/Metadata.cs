@@ -31,7 +31,7 @@ namespace melroNix.saml.SAML
                 token = "/";
             }
             string spissuer = saveconfig.GetSpecificIdPConfiguration(appid, "spissuer", configuration);
-            spissuer = string.IsNullOrEmpty(spissuer) ? util.getConfig("spentityid") : spissuer;
+            spissuer = string.IsNullOrEmpty(spissuer) ? util.getConfig("spissuer") : spissuer;
             string acsurl = util.getConfig("acsurl");
 
             string spslourl = "";

@@ -472,7 +472,7 @@ namespace melroNix.saml.Utility
             httpContext.Response.ContentType = "text/html";
             httpContext.Response.WriteAsync("<html><body>" +
                 "<script>" +
-                "window.location.href=" + pageurl +
+                "window.location.href='" + pageurl + "'" +
                 "</script>" + "</body></html>");
 
         }
