@@ -10,7 +10,7 @@ namespace melroNix.saml.Tests
     /// <summary>
     /// The admin's first jobs through the example host: register, log in, log out, the dashboard.
     /// </summary>
-    public class AdminTests : HostTest
+    public class AdminTests : HostTest, IClassFixture<ExampleHost>
     {
         public AdminTests(ExampleHost host) : base(host)
         {

@@ -12,7 +12,7 @@ namespace melroNix.saml.Tests
     /// The dashboard's jobs through the example host: save the IdP and the SP settings, the SP
     /// metadata, and SSO login, which today ends at the trial check.
     /// </summary>
-    public class DashboardTests : HostTest
+    public class DashboardTests : HostTest, IClassFixture<ExampleHost>
     {
         public DashboardTests(ExampleHost host) : base(host)
         {

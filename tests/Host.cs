@@ -1,4 +1,6 @@
+extern alias stub;
 using System;
+using System.Net;
 using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -25,9 +27,30 @@ namespace melroNix.saml.Tests
     }
 
     /// <summary>
+    /// The example host with the vendor's account service stand-in (stubs/) up on a loopback port.
+    /// </summary>
+    public class OnlineHost : ExampleHost
+    {
+        private readonly WebApplicationFactory<stub::Program> vendor = new WebApplicationFactory<stub::Program>();
+
+        public OnlineHost()
+        {
+            vendor.UseKestrel(options => options.Listen(IPAddress.Loopback, 0));
+            vendor.StartServer();
+            VendorHost = vendor.ClientOptions.BaseAddress.ToString().TrimEnd('/');
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            vendor.Dispose();
+            base.Dispose(disposing);
+        }
+    }
+
+    /// <summary>
     /// Each test starts with no settings file.
     /// </summary>
-    public abstract class HostTest : IClassFixture<ExampleHost>
+    public abstract class HostTest
     {
         protected readonly ExampleHost host;
         protected const string Config = "/?ssoaction=config";

@@ -15,7 +15,7 @@ namespace melroNix.saml.Tests
     /// The rules the admin jobs rest on: the settings store, the password hash, the trial and the
     /// scheme selector.
     /// </summary>
-    public class RulesTests : HostTest
+    public class RulesTests : HostTest, IClassFixture<ExampleHost>
     {
         public RulesTests(ExampleHost host) : base(host)
         {

@@ -120,6 +120,23 @@ namespace melroNix.saml
                 new Metadata(configuration).download_metadata(httpContext, httpContext.Request.Query["appid"], configuration);
                 return;
             }
+            if (option == "support" || option == "delayedregistration")
+            {
+                if (option == "support")
+                {
+                    customer.submit_support_request(form["email"], form["name"], form["query"]);
+                }
+                else
+                {
+                    await customer.DelayedRegistration(form["email"], form["password"]);
+                }
+                // Customer writes its own answer where a call fails; else the dashboard comes back.
+                if (!httpContext.Response.HasStarted)
+                {
+                    httpContext.Response.Redirect(pageurl);
+                }
+                return;
+            }
             await RenderView(httpContext, "AppList", ViewDataModels.GetAppListDataDictionary(baseurl, pageurl, httpContext.Request.Query["firstinstall"], httpContext, trialLicense, configuration));
         }
 
