@@ -4,6 +4,7 @@ using melroNix.saml.SAML;
 using melroNix.saml.Utility;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc.ViewFeatures;
 using Microsoft.Extensions.Configuration;
 using System.Collections.Generic;
 using System.Linq;
@@ -60,9 +61,11 @@ namespace melroNix.saml
             string option = form.ContainsKey("option") ? form["option"] : httpContext.Request.Query["option"];
             Dictionary<string, string> fields = form.Where(field => field.Key != "option").ToDictionary(field => field.Key, field => field.Value.ToString());
 
-            if (string.IsNullOrEmpty(utils.getConfig("userid")))
+            // With no admin yet the login view shows the registration form.
+            bool adminExists = !string.IsNullOrEmpty(utils.getConfig("userid"));
+            if (!adminExists || !(await httpContext.AuthenticateAsync()).Succeeded)
             {
-                if (option == "register")
+                if (!adminExists && option == "register")
                 {
                     logger.LogWrite(LogLevel.Admin, "Registering the admin");
                     if (form["password"] != form["confirmPassword"])
@@ -81,13 +84,7 @@ namespace melroNix.saml
                     }
                     return;
                 }
-                await RenderView(httpContext, "AdminLogin", ViewDataModels.getViewDatafromModel(ViewDataModels.getAdminLoginModel(httpContext, configuration)));
-                return;
-            }
-
-            if (!(await httpContext.AuthenticateAsync()).Succeeded)
-            {
-                if (option == "login")
+                if (adminExists && option == "login")
                 {
                     if (await customer.Validateuser(form["email"], form["password"]))
                     {
@@ -140,7 +137,7 @@ namespace melroNix.saml
             await RenderView(httpContext, "AppList", ViewDataModels.GetAppListDataDictionary(baseurl, pageurl, httpContext.Request.Query["firstinstall"], httpContext, trialLicense, configuration));
         }
 
-        private async Task RenderView(HttpContext httpContext, string viewName, Microsoft.AspNetCore.Mvc.ViewFeatures.ViewDataDictionary viewData)
+        private async Task RenderView(HttpContext httpContext, string viewName, ViewDataDictionary viewData)
         {
             string error = await ViewMethods.RenderViewAsync(httpContext, configuration, viewName, viewData, _next);
             if (!string.IsNullOrEmpty(error))
