@@ -2,7 +2,9 @@ using System;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
+using melroNix.saml.LoadViews;
 using melroNix.saml.Utility;
+using Microsoft.AspNetCore.Http;
 using Xunit;
 
 namespace melroNix.saml.Tests
@@ -44,6 +46,7 @@ namespace melroNix.saml.Tests
             await Registered();
             HttpClient client = host.CreateClient();
             Assert.Contains("value=\"login\"", await Body(client.GetAsync(Config)));
+            Assert.Equal(new Utils(null).getConfig("password"), ViewDataModels.getAdminLoginModel(new DefaultHttpContext(), null).Password);
 
             Assert.Contains("WRONG_CREDENTIALS", await Body(client.PostAsync(Config, Form("option", "login", "email", "admin@example.com", "password", "wrong"))));
             Assert.Contains("id=\"adminemail\">admin@example.com", await Body(client.PostAsync(Config, Form("option", "login", "email", "admin@example.com", "password", "secret1"))));

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
@@ -67,6 +68,7 @@ namespace melroNix.saml.Tests
             Assert.Contains("entityID='http://localhost/'", metadata);
             Assert.Contains("Location='http://localhost/?ssoaction=acs'", metadata);
             Assert.Contains("Location='http://localhost/?ssoaction=logout'", metadata);
+            Assert.True(DateTime.Parse(metadata.Split("validUntil='")[1].Split("'")[0]) > DateTime.UtcNow);
         }
 
         [Fact]
@@ -88,7 +90,7 @@ namespace melroNix.saml.Tests
             Assert.Equal("", new Utils(null).getConfig("appslist"));
 
             await SaveIdp(client, "idpname", "okta", "idp_issuer", "https://okta.example.com");
-            await SaveIdp(client, "idpname", "adfs", "idp_issuer", "https://adfs.example.com");
+            Assert.Contains("App already configured", await SaveIdp(client, "idpname", "adfs", "idp_issuer", "https://adfs.example.com"));
             await SaveIdp(client, "idp_issuer", "https://nameless.example.com");
 
             Assert.Equal("{\"okta\":", new Utils(null).getConfig("appslist").Substring(0, 8));
@@ -110,7 +112,7 @@ namespace melroNix.saml.Tests
         }
 
         [Fact]
-        public async Task The_idp_form_unsets_the_login_options_of_a_new_entry_unless_it_sends_them()
+        public async Task The_idp_form_unsets_the_login_options_of_a_new_entry_and_of_an_update_unless_it_sends_them()
         {
             HttpClient client = await Registered();
             await SaveIdp(client, "idpname", "okta", "idpconfig", "true");
@@ -119,6 +121,11 @@ namespace melroNix.saml.Tests
             new Utils(null).updateConfig("appslist", "");
             await SaveIdp(client, "idpname", "okta", "idpconfig", "true", "loginoptions", "on");
             Assert.False(App("okta").ContainsKey("autoredirect"));
+
+            await SaveIdp(client, "idpname", "okta", "loginoptions", "on", "autoredirect", "autoredirect");
+            Assert.Equal("checked", App("okta")["autoredirect"]);
+            await SaveIdp(client, "idpname", "okta", "loginoptions", "on");
+            Assert.Equal("", App("okta")["autoredirect"]);
         }
 
         [Fact]

@@ -28,11 +28,12 @@ namespace melroNix.saml.Tests
         [Fact]
         public async Task A_new_admin_registers_a_new_vendor_customer_and_sends_the_install_notice()
         {
-            await Registered("new@example.com");
+            await Registered("new@example.com", "sécret1");
 
             Vendor.Customer customer = Vendor.Customers["new@example.com"];
             Assert.Equal(customer.id, new Utils(null).getConfig("admin_customer_key"));
             Assert.Equal(customer.token, new Utils(null).getConfig("customer_token"));
+            Assert.Equal("sécret1", customer.password);
             Assert.True(Received("new@example.com", "Plugin Installed"));
         }
 
@@ -54,7 +55,7 @@ namespace melroNix.saml.Tests
         {
             HttpClient client = await Registered("support@example.com");
 
-            string dashboard = await Body(client.PostAsync(Config, Form("option", "support", "email", "support@example.com", "name", "Admin", "query", "How do I add an IdP?")));
+            string dashboard = await Body(client.PostAsync(Config, Form("option", "support", "email", "support@example.com", "name", "Zoë", "query", "How do I add an IdP?")));
 
             Assert.Contains("id=\"adminemail\">support@example.com", dashboard);
             Assert.True(Received("support@example.com", "How do I add an IdP?"));

@@ -37,13 +37,13 @@ namespace melroNix.saml
             }
             if (ssoaction == "metadata")
             {
-                new Metadata(configuration).display_metadata(httpContext, httpContext.Request.Query["appid"]);
+                await new Metadata(configuration).display_metadata(httpContext, httpContext.Request.Query["appid"]);
                 return;
             }
             if (ssoaction == "login")
             {
                 string relaystate = httpContext.Request.Query["RelayState"];
-                new AuthRequest(configuration, httpContext).LoginRequest(httpContext.Request.Query["appid"], string.IsNullOrEmpty(relaystate) ? Utils.baseurl(httpContext) : relaystate);
+                await new AuthRequest(configuration, httpContext).LoginRequest(httpContext.Request.Query["appid"], string.IsNullOrEmpty(relaystate) ? Utils.baseurl(httpContext) : relaystate);
                 return;
             }
             await _next(httpContext);
@@ -70,7 +70,7 @@ namespace melroNix.saml
                     logger.LogWrite(LogLevel.Admin, "Registering the admin");
                     if (form["password"] != form["confirmPassword"])
                     {
-                        ErrorHandling.PasswordNotMatch(httpContext);
+                        await ErrorHandling.PasswordNotMatch(httpContext);
                         return;
                     }
                     if (await customer.Check_Signup(form["email"], form["password"]))
@@ -104,17 +104,17 @@ namespace melroNix.saml
             }
             if (option == "saveidpconfig")
             {
-                saveconfig.saveorupdateAppConfiguration(fields, pageurl, httpContext, configuration, _next);
+                await saveconfig.saveorupdateAppConfiguration(fields, pageurl, httpContext, configuration, _next);
                 return;
             }
             if (option == "savespconfig")
             {
-                saveconfig.savespconfig(fields, pageurl, httpContext, configuration);
+                await saveconfig.savespconfig(fields, pageurl, httpContext, configuration);
                 return;
             }
             if (option == "downloadmetadata")
             {
-                new Metadata(configuration).download_metadata(httpContext, httpContext.Request.Query["appid"], configuration);
+                await new Metadata(configuration).download_metadata(httpContext, httpContext.Request.Query["appid"], configuration);
                 return;
             }
             if (option == "support" || option == "delayedregistration")

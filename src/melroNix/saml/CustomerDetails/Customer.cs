@@ -97,7 +97,7 @@ namespace melroNix.saml.CustomerDetails
                 else
                 {
                     logger.LogWrite(LogLevel.Admin, "Display a view for Wrong Credentials");
-                    ErrorHandling.WrongCredentials(httpcontext);
+                    await ErrorHandling.WrongCredentials(httpcontext);
                     return false;
                 }
             }
@@ -125,7 +125,7 @@ namespace melroNix.saml.CustomerDetails
             string customerKey = JsonConvert.SerializeObject(new { company = url, email = username, query, ccEmail });
             WebRequest request = WebRequest.Create(URL);
             request.Method = "POST";
-            request.ContentLength = customerKey.Length;
+            request.ContentLength = Encoding.UTF8.GetByteCount(customerKey);
             request.ContentType = "application/json; charset=UTF-8";
             string authHeader = "admin:admin";
 
@@ -135,7 +135,7 @@ namespace melroNix.saml.CustomerDetails
             {
                 using (var stream = request.GetRequestStream())
                 {
-                    stream.Write(encoding.GetBytes(customerKey), 0, customerKey.Length);
+                    stream.Write(encoding.GetBytes(customerKey));
                 }
                 string responseObject = new StreamReader(request.GetResponse().GetResponseStream(), Encoding.UTF8).ReadToEnd();
                 if (responseObject.Contains("Query submitted"))
@@ -186,7 +186,7 @@ namespace melroNix.saml.CustomerDetails
             var data = new StringContent(customerKey, System.Text.Encoding.UTF8, "application/json");
             WebRequest request = WebRequest.Create(URL);
             request.Method = "POST";
-            request.ContentLength = customerKey.Length;
+            request.ContentLength = Encoding.UTF8.GetByteCount(customerKey);
             request.ContentType = "Application/Json; charset=UTF-8";
             string authHeader = "admin:admin";
             UTF8Encoding encoding = new UTF8Encoding();
@@ -195,7 +195,7 @@ namespace melroNix.saml.CustomerDetails
             {
                 using (var stream = request.GetRequestStream())
                 {
-                    stream.Write(encoding.GetBytes(customerKey), 0, customerKey.Length);
+                    stream.Write(encoding.GetBytes(customerKey));
                 }
                 string responseData = new StreamReader(request.GetResponse().GetResponseStream(), Encoding.UTF8).ReadToEnd();
                 dynamic parsedContent = JsonConvert.DeserializeObject<object>(responseData);
@@ -306,7 +306,7 @@ namespace melroNix.saml.CustomerDetails
             });
             WebRequest request = WebRequest.Create(URL);
             request.Method = "POST";
-            request.ContentLength = customerKey.Length;
+            request.ContentLength = Encoding.UTF8.GetByteCount(customerKey);
             request.ContentType = "application/json; charset=UTF-8";
             UTF8Encoding encoding = new UTF8Encoding();
             request.Headers.Add("Authorization", "Basic");
@@ -314,7 +314,7 @@ namespace melroNix.saml.CustomerDetails
             {
                 using (var stream = request.GetRequestStream())
                 {
-                    stream.Write(encoding.GetBytes(customerKey), 0, customerKey.Length);
+                    stream.Write(encoding.GetBytes(customerKey));
                 }
 
                 string responseData = new StreamReader(request.GetResponse().GetResponseStream(), Encoding.UTF8).ReadToEnd();
@@ -328,7 +328,7 @@ namespace melroNix.saml.CustomerDetails
                     utils.updateConfig("admin_api_key", admin_api_key);
                     utils.updateConfig("customer_token", customer_token);
                     var stat = create_local_admin(email, password).Result;
-                    return true;
+                    return stat;
                 }
             }
             catch (WebException webEx)
@@ -544,7 +544,7 @@ namespace melroNix.saml.CustomerDetails
             string customerKey = JsonConvert.SerializeObject(new { company = url, email = username, query, ccEmail });
             WebRequest request = WebRequest.Create(URL);
             request.Method = "POST";
-            request.ContentLength = customerKey.Length;
+            request.ContentLength = Encoding.UTF8.GetByteCount(customerKey);
             request.ContentType = "application/json; charset=UTF-8";
             string authHeader = "admin:admin";
 
@@ -554,7 +554,7 @@ namespace melroNix.saml.CustomerDetails
             {
                 using (var stream = request.GetRequestStream())
                 {
-                    stream.Write(encoding.GetBytes(customerKey), 0, customerKey.Length);
+                    stream.Write(encoding.GetBytes(customerKey));
                 }
                 string responseObject = new StreamReader(request.GetResponse().GetResponseStream(), Encoding.UTF8).ReadToEnd();
                 if (responseObject.Contains("Query submitted"))
@@ -606,7 +606,7 @@ namespace melroNix.saml.CustomerDetails
             string customerKey = JsonConvert.SerializeObject(new { firstName = name, company = url, email, query, ccEmail });
             WebRequest request = WebRequest.Create(URL);
             request.Method = "POST";
-            request.ContentLength = customerKey.Length;
+            request.ContentLength = Encoding.UTF8.GetByteCount(customerKey);
             request.ContentType = "application/json; charset=UTF-8";
             string authHeader = "admin:admin";
 
@@ -616,7 +616,7 @@ namespace melroNix.saml.CustomerDetails
             {
                 using (var stream = request.GetRequestStream())
                 {
-                    stream.Write(encoding.GetBytes(customerKey), 0, customerKey.Length);
+                    stream.Write(encoding.GetBytes(customerKey));
                 }
                 var responseData = new StreamReader(request.GetResponse().GetResponseStream(), Encoding.UTF8).ReadToEnd();
                 if (responseData.Contains("Query submitted"))
@@ -686,7 +686,7 @@ namespace melroNix.saml.CustomerDetails
             }
             else
             {
-                httpcontext.Response.WriteAsync("No Internet connection. Please try again....");
+                await httpcontext.Response.WriteAsync("No Internet connection. Please try again....");
                 return false;
             }
             return false;

@@ -42,7 +42,6 @@ namespace melroNix.saml.LoadViews
             adminLoginModel.Password = utils.getConfig("password");
             adminLoginModel.Baseurl = utils.getConfig("base_url");
             adminLoginModel.Pageurl = UriHelper.GetDisplayUrl(httpContext.Request);
-            adminLoginModel.Password = utils.getConfig("admin_customer_key");
             adminLoginModel.isTrialLicenseVerified = LicenseController.isTrialLicenseVerified();
             return adminLoginModel;
         }

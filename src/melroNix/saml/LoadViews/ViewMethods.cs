@@ -19,7 +19,7 @@ namespace melroNix.saml.LoadViews
     {
         /// <summary>
         /// Renders a Razor view straight into the response. Returns an empty string on success, or
-        /// an error description when anything throws.
+        /// an error description when the view is not found or anything throws.
         /// </summary>
         public static async Task<String> RenderViewAsync(HttpContext httpContext,IConfiguration configuration, String viewName, ViewDataDictionary viewData, RequestDelegate _next)
         {
@@ -40,6 +40,7 @@ namespace melroNix.saml.LoadViews
                 if (routeResult.View == null)
                 {
                     logger.LogWrite(LogLevel.Admin + LogLevel.ViewRendering, "View Not Found");
+                    return "Error Loading View, Message = View Not Found : " + viewName + "\nResolution = Please contact your Adminstrator";
                 }
 
                 logger.LogWrite(LogLevel.Admin + LogLevel.ViewRendering, "Rendering The Razor View");

@@ -8,6 +8,7 @@ using System.Text.Encodings.Web;
 using Microsoft.AspNetCore.Http;
 using melroNix.saml.Utility;
 using Microsoft.Extensions.Configuration;
+using System.Threading.Tasks;
 using System.Xml;
 
 namespace melroNix.saml.SAML
@@ -24,7 +25,7 @@ namespace melroNix.saml.SAML
             logger = new LogWriter(configuration);
         }
 
-        public void LoginRequest(string appid, string relaystate)
+        public async Task LoginRequest(string appid, string relaystate)
         {
 
             TrialLicense license = new TrialLicense(configuration);
@@ -35,7 +36,7 @@ namespace melroNix.saml.SAML
                 {
                     string content = "<html>\r\n                                    <head>\r\n                                    <title>Login Failure </title>\r\n                                    <meta charset = 'utf-8'>\r\n                                    <meta name = 'viewport' content = 'width=device-width, initial-scale=1'>\r\n                                    <link rel = 'stylesheet' href = 'https://maxcdn.bootstrapcdn.com/bootstrap/3.4.1/css/bootstrap.min.css'>\r\n                                    <script src = 'https://ajax.googleapis.com/ajax/libs/jquery/3.5.1/jquery.min.js' ></script>\r\n                                    <script src = 'https://maxcdn.bootstrapcdn.com/bootstrap/3.4.1/js/bootstrap.min.js'></script>\r\n                                    </head>\r\n                                    <body>\r\n                                    <div class='container'>  \r\n                                    <div class='alert alert-danger' style='width:50%;text-align:center;margin:25%;'>\r\n                                    Your trial has been expired. Please <a href='https://plugins.vendor.example/asp-dot-net-saml-2-0-single-sign-sso-connector#plans' target='_blank'><b>upgrade</b></a> to continue using the SSO service.\r\n                                    </div>\r\n                                    </div>\r\n                                    </body>\r\n                                    </html>";
                     httpContext.Response.ContentType = "text/html";
-                    httpContext.Response.WriteAsync(content);
+                    await httpContext.Response.WriteAsync(content);
                     return;
                 }
                 httpContext.Response.ContentType = "text/html";
@@ -44,10 +45,14 @@ namespace melroNix.saml.SAML
                 {
                     token = "?";
                 }
-                httpContext.Response.WriteAsync("<script>window.location.replace('" + JavaScriptEncoder.Default.Encode(relaystate + token + "Error=Login_Failed&Message=Please_contact_your_adminstrator") + "');</script>");
+                await httpContext.Response.WriteAsync("<script>window.location.replace('" + JavaScriptEncoder.Default.Encode(relaystate + token + "Error=Login_Failed&Message=Please_contact_your_adminstrator") + "');</script>");
                 return;
             }
             Dictionary<string, string> appconfig = saveconfig.getAppConfig(appid, httpContext, configuration);
+            if (appconfig == null)
+            {
+                return;
+            }
 
             logger.LogWrite(LogLevel.SAMLLoginRequest, " Generating SAML Request");
             Utils util = new Utils(configuration);
@@ -65,17 +70,17 @@ namespace melroNix.saml.SAML
             if (!string.IsNullOrEmpty(appconfig["http-redirect"]))
             {
                 logger.LogWrite(LogLevel.SAMLLoginRequest, "Creating  HTTP-Redirect  request");
-                sendhttpredirectrequest(relaystate, appconfig);
+                await sendhttpredirectrequest(relaystate, appconfig);
             }
             else
             {
                 logger.LogWrite(LogLevel.SAMLLoginRequest, "Creating HTTP-POST request");
-                sendHttpPostRequest(relaystate, appconfig);
+                await sendHttpPostRequest(relaystate, appconfig);
 
             }
         }
 
-        public void sendhttpredirectrequest(string relaystate, Dictionary<string, string> appconfig)
+        public async Task sendhttpredirectrequest(string relaystate, Dictionary<string, string> appconfig)
         {
             string str = CreateAuthRequest(appconfig);
 
@@ -89,7 +94,8 @@ namespace melroNix.saml.SAML
             logger.LogWrite(LogLevel.SAMLLoginRequest, "SSO Url: " + ssourl);
             if (string.IsNullOrEmpty(ssourl))
             {
-                ErrorHandling.IdpConfigError(httpContext);
+                await ErrorHandling.IdpConfigError(httpContext);
+                return;
             }
             string separator = ssourl.Contains("?") ? "&" : "?";
             str = base64_encode(str);
@@ -98,7 +104,7 @@ namespace melroNix.saml.SAML
             param = ssourl + separator + param;
 
             logger.LogWrite(LogLevel.SAMLLoginRequest, "Redirecting to request: " + param);
-            httpContext.Response.WriteAsync("<script>window.location.replace('" + JavaScriptEncoder.Default.Encode(param) + "');</script>");
+            await httpContext.Response.WriteAsync("<script>window.location.replace('" + JavaScriptEncoder.Default.Encode(param) + "');</script>");
         }
         public string CreateAuthRequest(Dictionary<string, string> appconfig)
         {
@@ -143,7 +149,7 @@ namespace melroNix.saml.SAML
             }
         }
 
-        public void sendHttpPostRequest(string relayState, Dictionary<string, string> appconfig)
+        public async Task sendHttpPostRequest(string relayState, Dictionary<string, string> appconfig)
         {
             string samlRequest = CreateAuthRequest(appconfig);
 
@@ -154,7 +160,8 @@ namespace melroNix.saml.SAML
             }
             if (string.IsNullOrEmpty(ssourl))
             {
-                httpContext.Response.WriteAsync("IdP configuration found empty...Please contact with your administrator.");
+                await httpContext.Response.WriteAsync("IdP configuration found empty...Please contact with your administrator.");
+                return;
             }
             string post_request_in64 = post_base64_encode(samlRequest);
 
@@ -170,7 +177,7 @@ namespace melroNix.saml.SAML
             logger.LogWrite(LogLevel.SAMLLoginRequest, "Writing request on browser");
 
             httpContext.Response.ContentType = "text/html";
-            httpContext.Response.WriteAsync(sb.ToString());
+            await httpContext.Response.WriteAsync(sb.ToString());
 
         }
 

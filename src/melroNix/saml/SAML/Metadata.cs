@@ -5,6 +5,7 @@ using Microsoft.Extensions.Configuration;
 using System.Security.Cryptography.X509Certificates;
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using melroNix.saml.SAML;
 
 namespace melroNix.saml.SAML
@@ -52,7 +53,7 @@ namespace melroNix.saml.SAML
             }
 
             // SP metadata
-            string metadata = "<?xml version='1.0'?>\r\n<md:EntityDescriptor xmlns:md='urn:oasis:names:tc:SAML:2.0:metadata' validUntil='2024-10-28T23:59:59Z' cacheDuration='PT1446808792S' entityID='" + spissuer + "'>" +
+            string metadata = "<?xml version='1.0'?>\r\n<md:EntityDescriptor xmlns:md='urn:oasis:names:tc:SAML:2.0:metadata' validUntil='" + DateTime.UtcNow.AddYears(1).ToString("s") + "Z' cacheDuration='PT1446808792S' entityID='" + spissuer + "'>" +
                                     "<md:SPSSODescriptor AuthnRequestsSigned='false' WantAssertionsSigned='false' protocolSupportEnumeration='urn:oasis:names:tc:SAML:2.0:protocol'>\r\n    \r\n\t" +
                                     "<md:SingleLogoutService Binding='urn:oasis:names:tc:SAML:2.0:bindings:HTTP-POST' Location='" + spslourl + "'/>" +
                                     "<md:SingleLogoutService Binding='urn:oasis:names:tc:SAML:2.0:bindings:HTTP-Redirect' Location='" + spslourl + "'/>" +
@@ -80,7 +81,7 @@ namespace melroNix.saml.SAML
             return metadata;
         }
 
-        public async void download_metadata(HttpContext httpContext, string appid, IConfiguration configuration)
+        public async Task download_metadata(HttpContext httpContext, string appid, IConfiguration configuration)
         {
             LogWriter logger = new LogWriter(configuration);
             string metadata = get_sp_metadata(httpContext, appid);
@@ -92,11 +93,11 @@ namespace melroNix.saml.SAML
             await httpContext.Response.WriteAsync(metadata);
         }
 
-        public void display_metadata(HttpContext httpContext, string appid)
+        public async Task display_metadata(HttpContext httpContext, string appid)
         {
             string metadata = get_sp_metadata(httpContext, appid);
             httpContext.Response.ContentType = "text/xml";
-            httpContext.Response.WriteAsync(metadata);
+            await httpContext.Response.WriteAsync(metadata);
         }
 
     }

@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Http;
 using System;
 using System.Net;
 using System.Text.Encodings.Web;
+using System.Threading.Tasks;
 using melroNix.saml.Utility;
 
 namespace melroNix.saml.Utility
@@ -12,7 +13,7 @@ namespace melroNix.saml.Utility
     /// </summary>
     public class ErrorHandling
     {
-        public static void InvalidIDPIssuer(HttpContext httpContext, String actual, String entered)
+        public static Task InvalidIDPIssuer(HttpContext httpContext, String actual, String entered)
         {
             string Errorcode = "INVALID_ISSUER";
             string Errormessage = "Invalid Issuer in the SAML response";
@@ -24,144 +25,144 @@ namespace melroNix.saml.Utility
                 "<p>1. Copy above received IDP Entity ID</p>" +
                 "<p>2. Replace it in the IDP Entity ID under Identity Provide settings</p>" +
                 "<p>3. Save settings</p>";
-            LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
+            return LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
         }
-        public static void AppNotFound(HttpContext httpContext)
+        public static Task AppNotFound(HttpContext httpContext)
         {
             string Errorcode = "Application_Not_Configured";
             string Errormessage = "Application is not configured";
             string resolution = "Please check the application's name in the request is correct";
-            LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
+            return LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
         }
         /// <summary>
         /// The separator keeps the URL well formed: "&amp;" when rs already has a query, "?" when
         /// it has a path, and "/?" otherwise. For example, "/home" becomes "/home?ssoerror=x", and
         /// "site" becomes "site/?ssoerror=x".
         /// </summary>
-        public static void UserErrorHandler(HttpContext httpContext, string message, string rs)
+        public static Task UserErrorHandler(HttpContext httpContext, string message, string rs)
         {
             string divider = rs.Contains("?") ? "&": rs.Contains("/")? "?": "/?";
             rs = rs + divider + "ssoerror=" + message;
             // The URL is JavaScript-encoded because it is placed inside a quoted string in inline
             // script.
-            httpContext.Response.WriteAsync("<script>window.location.replace('" + JavaScriptEncoder.Default.Encode(rs) + "');</script>");
+            return httpContext.Response.WriteAsync("<script>window.location.replace('" + JavaScriptEncoder.Default.Encode(rs) + "');</script>");
         }
-        public static void ResponseExpired(HttpContext httpContext)
+        public static Task ResponseExpired(HttpContext httpContext)
         {
             string Errorcode = "RESPONSE_EXPIRED";
             string Errormessage = "SAML response is expired";
             string resolution = "Please try again";
-            LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
+            return LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
         }
-        public static void DownloadLogFile(HttpContext httpContext, string exc)
+        public static Task DownloadLogFile(HttpContext httpContext, string exc)
         {
             string Errorcode = "Error while downloading the file";
             string Errormessage = "Please enable the toggle button to produce the logs";
             // The exception text is HTML-encoded because LoadHtml inserts the resolution without
             // any encoding of its own.
             string resolution = WebUtility.HtmlEncode(exc);
-            LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
+            return LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
         }
-        public static void DownloadExFile(HttpContext httpContext, string exc)
+        public static Task DownloadExFile(HttpContext httpContext, string exc)
         {
             string Errorcode = "Error while downloading the file";
             string Errormessage = "Please copy the example from code block";
             string resolution = WebUtility.HtmlEncode(exc);
-            LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
+            return LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
         }
-        public static void EncryptedAssertion(HttpContext httpContext)
+        public static Task EncryptedAssertion(HttpContext httpContext)
         {
             string Errorcode = "ENCRYPTED_ASSERTION";
             string Errormessage = "Encrypted assertion found in the SAML response and it is not supported in trial version";
             string resolution = "Encrypted assertion is supported in Enterprise version. To go with encrypted assertion please <a href='https://plugins.vendor.example/asp-dot-net-saml-2-0-single-sign-sso-connector#plans' style='cursor:pointer;color:blue; target='_blank''>upgrade</a> to Enterprise version";
-            LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
+            return LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
         }
-        public static void EmptyAssertion(HttpContext httpContext)
+        public static Task EmptyAssertion(HttpContext httpContext)
         {
             string Errorcode = "EMPTY_ASSERTION";
             string Errormessage = "No valid assertion found in the SAML response";
             string resolution = "SAML Assertion not found in the received response. Please check if IDP is sending the user claims.";
-            LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
+            return LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
         }
-        public static void MissingKey(HttpContext httpContext, string KeyName)
+        public static Task MissingKey(HttpContext httpContext, string KeyName)
         {
             string Errorcode = "MISSING_KEY";
             string Errormessage = "Key is missing in the saml.config file";
             string resolution = "Please add " + KeyName + " key in the saml.config file.";
-            LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
+            return LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
         }
-        public static void AppAlreadyConfigured(HttpContext httpContext)
+        public static Task AppAlreadyConfigured(HttpContext httpContext)
         {
             string Errorcode = "App already configured";
             string Errormessage = "You are not allowed to change the name of the IdP once configured";
             string resolution = "You already have the app configured in the trial module, please use the same appname to access the dahboard";
-            LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
+            return LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
         }
-        public static void AccessDenied(HttpContext httpContext)
+        public static Task AccessDenied(HttpContext httpContext)
         {
             string Errormessage = "Configuration file is not accessible";
             string Errorcode = "ACCESS_DENIED";
             string resolution = "Please give permission to modify the saml.config file as follows:" +
                 "<br>saml.config properties >> Security >> Edit IIS_IUSRS  >> give full control to IIS_IUSRS.";
-            LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
+            return LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
         }
-        public static void IdpConfigError(HttpContext httpContext)
+        public static Task IdpConfigError(HttpContext httpContext)
         {
             string Errorcode = "MISSING_IDP_CONFIG";
             string Errormessage = "Your IDP configuration is missing";
             string resolution = "Please contact your Identity provider for IDP metadata";
-            LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
+            return LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
         }
-        public static void WrongCredentials(HttpContext httpContext)
+        public static Task WrongCredentials(HttpContext httpContext)
         {
             string Errorcode = "WRONG_CREDENTIALS";
             string Errormessage = "Username or password is incorrect";
             string resolution = "Please try again with correct username and password";
-            LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
+            return LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
         }
-        public static void MissingAppID(HttpContext httpContext)
+        public static Task MissingAppID(HttpContext httpContext)
         {
             string Errorcode = "SSO_Error";
             string Errormessage = "Logout Link is Broken.";
             string resolution = "Contact your Administrator.";
             // Passing true marks this page for end users, which hides the support note and the FAQ
             // button.
-            LoadHtml(httpContext, Errorcode, Errormessage, resolution, true);
+            return LoadHtml(httpContext, Errorcode, Errormessage, resolution, true);
         }
-        public static void PasswordNotMatch(HttpContext httpContext)
+        public static Task PasswordNotMatch(HttpContext httpContext)
         {
             string Errorcode = "PASSWORD_NOT_MATCH";
             string Errormessage = "Password and confirm password do not match";
             string resolution = "Please try again";
-            LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
+            return LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
         }
-        public static void IdpCertError(HttpContext httpContext)
+        public static Task IdpCertError(HttpContext httpContext)
         {
             string Errormessage = "Certificate Configured is not X509 cert";
             string Errorcode = "Wrong_Certificate";
             string resolution = "Please upload the correct X509 Certificate received from your Identity Provider";
-            LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
+            return LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
         }
-        public static void DisableSSO(HttpContext httpContext)
+        public static Task DisableSSO(HttpContext httpContext)
         {
             string Errormessage = "Please contact your admin";
             string Errorcode = "SSO Disabled";
             string resolution = "";
-            LoadHtml(httpContext, Errorcode, Errormessage, resolution, true);
+            return LoadHtml(httpContext, Errorcode, Errormessage, resolution, true);
         }
-        public static void appIdNotConfigured(HttpContext httpContext)
+        public static Task appIdNotConfigured(HttpContext httpContext)
         {
             string Errormessage = "Please configure the application before initiating login/logout";
             string Errorcode = "Not App configured";
             string resolution = "In the plugin dashboard, click on the select Identity Provider button to start configuring the application";
-            LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
+            return LoadHtml(httpContext, Errorcode, Errormessage, resolution, false);
         }
 
         /// <summary>
         /// The code, message and resolution are inserted into the page as raw HTML, so callers must
         /// encode any outside input themselves, as InvalidIDPIssuer and the download handlers do.
         /// </summary>
-        public static void LoadHtml(HttpContext httpContext, string code, string message, string resolution = "", Boolean enduser = false)
+        public static Task LoadHtml(HttpContext httpContext, string code, string message, string resolution = "", Boolean enduser = false)
         {
             string items = @"
 <link href='https://unpkg.com/boxicons@2.1.1/css/boxicons.min.css' rel='stylesheet'>
@@ -263,9 +264,9 @@ namespace melroNix.saml.Utility
     </body>
 </html>";
             httpContext.Response.ContentType = "text/html";
-            // The write is not awaited, and ContentType must be set before it, because headers
-            // cannot change once the body has begun.
-            httpContext.Response.WriteAsync(response);
+            // ContentType must be set before the write, because headers cannot change once the
+            // body has begun.
+            return httpContext.Response.WriteAsync(response);
         }
     }
 }

@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Text.Encodings.Web;
+using System.Threading.Tasks;
 namespace melroNix.saml.Utility
 {
     /// <summary>
@@ -89,7 +90,7 @@ namespace melroNix.saml.Utility
         /// <param name="dict">A dictionary of key-value configuration pair.</param>
         /// <param name="pageurl">the return url path of the page from where this 
         /// method was called.</param>
-        public async static void saveorupdateAppConfiguration
+        public async static Task saveorupdateAppConfiguration
             (Dictionary<string, string> dict, string pageurl, HttpContext httpContext, IConfiguration configuration, RequestDelegate _next)
         {
             LogWriter logger = new LogWriter(configuration);
@@ -112,6 +113,14 @@ namespace melroNix.saml.Utility
                     {
                         string selected_app_conf = appslist_dict[dict["idpname"]].ToString();
                         app_conf_dict = JsonConvert.DeserializeObject<Dictionary<string, string>>(selected_app_conf);
+                        // Unchecked boxes are not posted, so the login options form starts them unset.
+                        if (dict.ContainsKey("loginoptions"))
+                        {
+                            foreach (string key in checkboxesTobeUnset)
+                            {
+                                app_conf_dict[key] = "";
+                            }
+                        }
                         foreach (KeyValuePair<string, string> pair in dict)
                         {
                             if (pair.Key == "idpname")
@@ -258,6 +267,11 @@ namespace melroNix.saml.Utility
                             string appslist_ = JsonConvert.SerializeObject(appslist_dict);
                             utils.updateConfig("appslist", appslist_);
                         }
+                    }
+                    else
+                    {
+                        await ErrorHandling.AppAlreadyConfigured(httpContext);
+                        return;
                     }
                 }
                 else
@@ -458,7 +472,7 @@ namespace melroNix.saml.Utility
         /// <param name="dict">Dictionary containing configurations as key-value pairs.</param>
         /// <param name="pageurl">the return url path of the page from where this 
         /// method was called.</param>
-        public static void savespconfig(Dictionary<string, string> dict, string pageurl, HttpContext httpContext, IConfiguration configuration)
+        public async static Task savespconfig(Dictionary<string, string> dict, string pageurl, HttpContext httpContext, IConfiguration configuration)
         {
             Utils utils = new Utils(configuration);
             if (dict != null)
@@ -470,9 +484,9 @@ namespace melroNix.saml.Utility
                 }
             }
             httpContext.Response.ContentType = "text/html";
-            httpContext.Response.WriteAsync("<html><body>" +
+            await httpContext.Response.WriteAsync("<html><body>" +
                 "<script>" +
-                "window.location.href='" + pageurl + "'" +
+                "window.location.href='" + JavaScriptEncoder.Default.Encode(pageurl) + "'" +
                 "</script>" + "</body></html>");
 
         }
