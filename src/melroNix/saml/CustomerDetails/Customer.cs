@@ -71,8 +71,6 @@ namespace melroNix.saml.CustomerDetails
         /// <returns>True if Admin is Validated</returns>
         public async Task<bool> Validateuser(string email, string password)
         {
-            LogWriter logger = new LogWriter(configuration);
-            Utils utils = new Utils(configuration);
             string Username = utils.getConfig("userid");
             string Password = utils.getConfig("password");
             if (String.IsNullOrEmpty(utils.getConfig("mo_saml_host_name")))
@@ -83,7 +81,7 @@ namespace melroNix.saml.CustomerDetails
             {
                 if (email == Username && VerifyHashedPassword(Password, password))
                 {
-                    var claims = new ClaimsPrincipal(new ClaimsIdentity(new List<Claim> { new Claim("mo_saml_admin", email) },
+                    var principal = new ClaimsPrincipal(new ClaimsIdentity(new List<Claim> { new Claim("mo_saml_admin", email) },
                         "moAdmin"));
 
                     var authProperties = new AuthenticationProperties
@@ -91,7 +89,7 @@ namespace melroNix.saml.CustomerDetails
                         ExpiresUtc = DateTime.UtcNow.AddMinutes(20),
                         IsPersistent = true,
                     };
-                    await httpcontext.SignInAsync("moAdmin", claims, authProperties);
+                    await httpcontext.SignInAsync("moAdmin", principal, authProperties);
                     return true;
                 }
                 else
@@ -122,10 +120,10 @@ namespace melroNix.saml.CustomerDetails
             string url = httpcontext.Request.Host.Value.ToLower();
             string ccEmail = "aspnetsupport@vendor.example";
 
-            string customerKey = JsonConvert.SerializeObject(new { company = url, email = username, query, ccEmail });
+            string requestBody = JsonConvert.SerializeObject(new { company = url, email = username, query, ccEmail });
             WebRequest request = WebRequest.Create(URL);
             request.Method = "POST";
-            request.ContentLength = Encoding.UTF8.GetByteCount(customerKey);
+            request.ContentLength = Encoding.UTF8.GetByteCount(requestBody);
             request.ContentType = "application/json; charset=UTF-8";
             string authHeader = "admin:admin";
 
@@ -135,7 +133,7 @@ namespace melroNix.saml.CustomerDetails
             {
                 using (var stream = request.GetRequestStream())
                 {
-                    stream.Write(encoding.GetBytes(customerKey));
+                    stream.Write(encoding.GetBytes(requestBody));
                 }
                 string responseObject = new StreamReader(request.GetResponse().GetResponseStream(), Encoding.UTF8).ReadToEnd();
                 if (responseObject.Contains("Query submitted"))
@@ -174,19 +172,16 @@ namespace melroNix.saml.CustomerDetails
         /// <returns>True if Customer Exists</returns>
         public async Task<bool> check_customer_exist(string email)
         {
-            LogWriter logger = new LogWriter(configuration);
-            Utils utils = new Utils(configuration);
             String URL = utils.getConfig("mo_saml_host_name") + "/moas/rest/customer/check-if-exists";
             if (string.IsNullOrEmpty(utils.getConfig("mo_saml_host_name")))
             {
                 URL = "https://login.vendor.example/moas/rest/customer/check-if-exists";
             }
             logger.LogWrite(LogLevel.Admin, "The URL is : " + URL);
-            String customerKey = JsonConvert.SerializeObject(new { email });
-            var data = new StringContent(customerKey, System.Text.Encoding.UTF8, "application/json");
+            String requestBody = JsonConvert.SerializeObject(new { email });
             WebRequest request = WebRequest.Create(URL);
             request.Method = "POST";
-            request.ContentLength = Encoding.UTF8.GetByteCount(customerKey);
+            request.ContentLength = Encoding.UTF8.GetByteCount(requestBody);
             request.ContentType = "Application/Json; charset=UTF-8";
             string authHeader = "admin:admin";
             UTF8Encoding encoding = new UTF8Encoding();
@@ -195,7 +190,7 @@ namespace melroNix.saml.CustomerDetails
             {
                 using (var stream = request.GetRequestStream())
                 {
-                    stream.Write(encoding.GetBytes(customerKey));
+                    stream.Write(encoding.GetBytes(requestBody));
                 }
                 string responseData = new StreamReader(request.GetResponse().GetResponseStream(), Encoding.UTF8).ReadToEnd();
                 dynamic parsedContent = JsonConvert.DeserializeObject<object>(responseData);
@@ -235,16 +230,16 @@ namespace melroNix.saml.CustomerDetails
                 throw new ArgumentNullException("password");
             }
             byte[] salt;
-            byte[] bytes;
-            using (var bytes2 = new Rfc2898DeriveBytes(password, 0x10, 0x3e8))
+            byte[] subkey;
+            using (var deriveBytes = new Rfc2898DeriveBytes(password, 0x10, 0x3e8))
             {
-                salt = bytes2.Salt;
-                bytes = bytes2.GetBytes(0x20);
+                salt = deriveBytes.Salt;
+                subkey = deriveBytes.GetBytes(0x20);
             }
-            var dst = new byte[0x31];
-            Buffer.BlockCopy(salt, 0, dst, 1, 0x10);
-            Buffer.BlockCopy(bytes, 0, dst, 0x11, 0x20);
-            return Convert.ToBase64String(dst);
+            var hashBytes = new byte[0x31];
+            Buffer.BlockCopy(salt, 0, hashBytes, 1, 0x10);
+            Buffer.BlockCopy(subkey, 0, hashBytes, 0x11, 0x20);
+            return Convert.ToBase64String(hashBytes);
         }
 
         /// <summary>
@@ -255,8 +250,6 @@ namespace melroNix.saml.CustomerDetails
         /// <returns>true if created successfully</returns>
         public async Task<bool> create_local_admin(string email, string password)
         {
-            LogWriter logger = new LogWriter(configuration);
-            Utils utils = new Utils(configuration);
             try
             {
                 utils.updateConfig("userid", email);
@@ -288,14 +281,13 @@ namespace melroNix.saml.CustomerDetails
         /// <returns>True if Customer is created Successfully.</returns>
         public bool create_customer(string email, string password)
         {
-            Utils utils = new Utils(configuration);
             string companyName = "Test Company";
             string firstName = "";
             string lastname = "";
             string areaofinterest = "ASP.NET SAML SSO Module";
             string URL = utils.getConfig("mo_saml_host_name") + "/moas/rest/customer/add";
 
-            string customerKey = JsonConvert.SerializeObject(new
+            string requestBody = JsonConvert.SerializeObject(new
             {
                 firstname = firstName,
                 lastname,
@@ -306,7 +298,7 @@ namespace melroNix.saml.CustomerDetails
             });
             WebRequest request = WebRequest.Create(URL);
             request.Method = "POST";
-            request.ContentLength = Encoding.UTF8.GetByteCount(customerKey);
+            request.ContentLength = Encoding.UTF8.GetByteCount(requestBody);
             request.ContentType = "application/json; charset=UTF-8";
             UTF8Encoding encoding = new UTF8Encoding();
             request.Headers.Add("Authorization", "Basic");
@@ -314,7 +306,7 @@ namespace melroNix.saml.CustomerDetails
             {
                 using (var stream = request.GetRequestStream())
                 {
-                    stream.Write(encoding.GetBytes(customerKey));
+                    stream.Write(encoding.GetBytes(requestBody));
                 }
 
                 string responseData = new StreamReader(request.GetResponse().GetResponseStream(), Encoding.UTF8).ReadToEnd();
@@ -327,8 +319,7 @@ namespace melroNix.saml.CustomerDetails
                     utils.updateConfig("admin_customer_key", admin_customer_key);
                     utils.updateConfig("admin_api_key", admin_api_key);
                     utils.updateConfig("customer_token", customer_token);
-                    var stat = create_local_admin(email, password).Result;
-                    return stat;
+                    return create_local_admin(email, password).Result;
                 }
             }
             catch (WebException webEx)
@@ -358,7 +349,6 @@ namespace melroNix.saml.CustomerDetails
         public string get_customer_key(string email = "", string password = "")
         {
             logger.LogWrite(LogLevel.Admin, "Control in get_Customer_key()");
-            Utils utils = new Utils(configuration);
             string admin_customer_key = utils.getConfig("admin_customer_key");
             string admin_api_key = utils.getConfig("admin_api_key");
             string customer_token = utils.getConfig("customer_token");
@@ -368,7 +358,7 @@ namespace melroNix.saml.CustomerDetails
                 return null;
             }
             logger.LogWrite(LogLevel.Admin, "calling API");
-            var request = (HttpWebRequest)WebRequest.Create(string.Format(utils.getConfig("mo_saml_host_name") + "/moas/rest/customer/key"));
+            var request = WebRequest.Create(utils.getConfig("mo_saml_host_name") + "/moas/rest/customer/key");
             request.ContentType = "application/json";
             request.Headers.Add("charset", "UTF - 8");
             request.Headers.Add("Authorization", "Basic");
@@ -388,7 +378,7 @@ namespace melroNix.saml.CustomerDetails
             }
             try
             {
-                using (var streamReader = new StreamReader(((HttpWebResponse)request.GetResponse()).GetResponseStream()))
+                using (var streamReader = new StreamReader(request.GetResponse().GetResponseStream()))
                 {
                     string result = streamReader.ReadToEnd();
 
@@ -434,8 +424,6 @@ namespace melroNix.saml.CustomerDetails
         /// <returns>True if Admin is Setup</returns>
         public async Task<bool> Check_Signup(string email, string pswd)
         {
-            LogWriter logger = new LogWriter(configuration);
-            Utils utils = new Utils(configuration);
             if (String.IsNullOrEmpty(utils.getConfig("mo_saml_host_name")))
             {
                 utils.updateConfig("mo_saml_host_name", "https://login.vendor.example");
@@ -450,7 +438,7 @@ namespace melroNix.saml.CustomerDetails
                     {
                         try
                         {
-                            var claims = new ClaimsPrincipal(new ClaimsIdentity(new List<Claim> { new Claim("mo_saml_admin", email) },
+                            var principal = new ClaimsPrincipal(new ClaimsIdentity(new List<Claim> { new Claim("mo_saml_admin", email) },
                             "moAdmin"));
 
                             var authProperties = new AuthenticationProperties
@@ -458,7 +446,7 @@ namespace melroNix.saml.CustomerDetails
                                 ExpiresUtc = DateTime.UtcNow.AddMinutes(20),
                                 IsPersistent = true,
                             };
-                            await httpcontext.SignInAsync("moAdmin", claims, authProperties);
+                            await httpcontext.SignInAsync("moAdmin", principal, authProperties);
                             return true;
                         }
                         catch (Exception ex)
@@ -503,14 +491,14 @@ namespace melroNix.saml.CustomerDetails
                 if (create_local_admin(email, pswd).Result)
                 {
                     logger.LogWrite(LogLevel.Admin, "inside checking local admin");
-                    var claims = new ClaimsPrincipal(new ClaimsIdentity(new List<Claim> { new Claim("mo_saml_admin", email) },
+                    var principal = new ClaimsPrincipal(new ClaimsIdentity(new List<Claim> { new Claim("mo_saml_admin", email) },
                             "moAdmin"));
                     var authProperties = new AuthenticationProperties
                     {
                         ExpiresUtc = DateTime.UtcNow.AddMinutes(20),
                         IsPersistent = true,
                     };
-                    await httpcontext.SignInAsync("moAdmin", claims, authProperties);
+                    await httpcontext.SignInAsync("moAdmin", principal, authProperties);
                     return true;
                 }
             }
@@ -523,14 +511,11 @@ namespace melroNix.saml.CustomerDetails
         public bool registeration_request()
         {
             logger.LogWrite(LogLevel.Admin, "registration request");
-            Utils utils = new Utils(configuration);
             string URL = utils.getConfig("mo_saml_host_name") + "/moas/rest/customer/contact-us";
             string username = utils.getConfig("userid");
             DateTime installationDate = DateTime.UtcNow;
             DateTime trialExpiryDate = installationDate.AddDays(14);
-            string FrameworkDescription = "";
-
-            FrameworkDescription = RuntimeInformation.FrameworkDescription;
+            string FrameworkDescription = RuntimeInformation.FrameworkDescription;
 
             string query = "[ASP.NET SAML Middleware v7.0.2 " + FrameworkDescription + " ] : Plugin Installed - Installation Date: " + installationDate.ToString() + " and have a expiry date of: " + trialExpiryDate.ToString();
             string url = Utils.baseurl(httpcontext) + " ";
@@ -541,10 +526,10 @@ namespace melroNix.saml.CustomerDetails
             }
             string ccEmail = "aspnetsupport@vendor.example";
 
-            string customerKey = JsonConvert.SerializeObject(new { company = url, email = username, query, ccEmail });
+            string requestBody = JsonConvert.SerializeObject(new { company = url, email = username, query, ccEmail });
             WebRequest request = WebRequest.Create(URL);
             request.Method = "POST";
-            request.ContentLength = Encoding.UTF8.GetByteCount(customerKey);
+            request.ContentLength = Encoding.UTF8.GetByteCount(requestBody);
             request.ContentType = "application/json; charset=UTF-8";
             string authHeader = "admin:admin";
 
@@ -554,7 +539,7 @@ namespace melroNix.saml.CustomerDetails
             {
                 using (var stream = request.GetRequestStream())
                 {
-                    stream.Write(encoding.GetBytes(customerKey));
+                    stream.Write(encoding.GetBytes(requestBody));
                 }
                 string responseObject = new StreamReader(request.GetResponse().GetResponseStream(), Encoding.UTF8).ReadToEnd();
                 if (responseObject.Contains("Query submitted"))
@@ -590,10 +575,8 @@ namespace melroNix.saml.CustomerDetails
         /// <returns>True if query is submitted succesfully</returns>
         public bool submit_support_request(string email, string name, string query)
         {
-            Utils utils = new Utils(configuration);
             string URL = utils.getConfig("mo_saml_host_name") + "/moas/rest/customer/contact-us";
-            string FrameworkDescription = "";
-            FrameworkDescription = RuntimeInformation.FrameworkDescription;
+            string FrameworkDescription = RuntimeInformation.FrameworkDescription;
 
             query = "[ASP.NET SAML Middleware v7.0.2 " + FrameworkDescription + " ] :" + query;
             string url = Utils.baseurl(httpcontext) + " ";
@@ -603,10 +586,10 @@ namespace melroNix.saml.CustomerDetails
             }
             string ccEmail = "aspnetsupport@vendor.example";
 
-            string customerKey = JsonConvert.SerializeObject(new { firstName = name, company = url, email, query, ccEmail });
+            string requestBody = JsonConvert.SerializeObject(new { firstName = name, company = url, email, query, ccEmail });
             WebRequest request = WebRequest.Create(URL);
             request.Method = "POST";
-            request.ContentLength = Encoding.UTF8.GetByteCount(customerKey);
+            request.ContentLength = Encoding.UTF8.GetByteCount(requestBody);
             request.ContentType = "application/json; charset=UTF-8";
             string authHeader = "admin:admin";
 
@@ -616,7 +599,7 @@ namespace melroNix.saml.CustomerDetails
             {
                 using (var stream = request.GetRequestStream())
                 {
-                    stream.Write(encoding.GetBytes(customerKey));
+                    stream.Write(encoding.GetBytes(requestBody));
                 }
                 var responseData = new StreamReader(request.GetResponse().GetResponseStream(), Encoding.UTF8).ReadToEnd();
                 if (responseData.Contains("Query submitted"))
@@ -646,7 +629,6 @@ namespace melroNix.saml.CustomerDetails
 
         public async Task<bool> DelayedRegistration(string email, string pswd)
         {
-            Utils utils = new Utils(configuration);
             if (String.IsNullOrEmpty(utils.getConfig("mo_saml_host_name")))
             {
                 utils.updateConfig("mo_saml_host_name", "https://login.vendor.example");
@@ -657,14 +639,14 @@ namespace melroNix.saml.CustomerDetails
                 {
                     if (create_customer(email, pswd))
                     {
-                        var claims = new ClaimsPrincipal(new ClaimsIdentity(new List<Claim> { new Claim("mo_saml_admin", email) },
+                        var principal = new ClaimsPrincipal(new ClaimsIdentity(new List<Claim> { new Claim("mo_saml_admin", email) },
                             "moAdmin"));
                         var authProperties = new AuthenticationProperties
                         {
                             ExpiresUtc = DateTime.UtcNow.AddMinutes(20),
                             IsPersistent = true,
                         };
-                        await httpcontext.SignInAsync("moAdmin", claims, authProperties);
+                        await httpcontext.SignInAsync("moAdmin", principal, authProperties);
                         return true;
                     }
                 }
@@ -672,14 +654,14 @@ namespace melroNix.saml.CustomerDetails
                 {
                     if (create_local_admin(email, pswd).Result)
                     {
-                        var claims = new ClaimsPrincipal(new ClaimsIdentity(new List<Claim> { new Claim("mo_saml_admin", email) },
+                        var principal = new ClaimsPrincipal(new ClaimsIdentity(new List<Claim> { new Claim("mo_saml_admin", email) },
                             "moAdmin"));
                         var authProperties = new AuthenticationProperties
                         {
                             ExpiresUtc = DateTime.UtcNow.AddMinutes(20),
                             IsPersistent = true,
                         };
-                        await httpcontext.SignInAsync("moAdmin", claims, authProperties);
+                        await httpcontext.SignInAsync("moAdmin", principal, authProperties);
                         return true;
                     }
                 }
