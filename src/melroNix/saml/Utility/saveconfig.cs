@@ -130,7 +130,7 @@ namespace melroNix.saml.Utility
                             }
                             else if (pair.Key == "loginbinding")
                             {
-                                if (pair.Value.ToString() == "http-redirect")
+                                if (pair.Value == "http-redirect")
                                 {
                                     app_conf_dict["http-redirect"] = "checked";
                                     app_conf_dict["http-post"] = "";
@@ -156,7 +156,7 @@ namespace melroNix.saml.Utility
                             }
                             else if (pair.Key == "logoutbinding")
                             {
-                                if (pair.Value.ToString() == "logout-http-redirect")
+                                if (pair.Value == "logout-http-redirect")
                                 {
                                     app_conf_dict["logout-http-redirect"] = "checked";
                                     app_conf_dict["logout-http-post"] = "";
@@ -170,31 +170,31 @@ namespace melroNix.saml.Utility
                             }
                             else if (pair.Key == "headerbasedauth")
                             {
-                                if (pair.Value.ToString() == "headerbasedauth")
+                                if (pair.Value == "headerbasedauth")
                                     app_conf_dict["headerbasedauth"] = "checked";
                                 continue;
                             }
                             else if (pair.Key == "cookiebasedauth")
                             {
-                                if (pair.Value.ToString() == "cookiebasedauth")
+                                if (pair.Value == "cookiebasedauth")
                                     app_conf_dict["cookiebasedauth"] = "checked";
                                 continue;
                             }
                             else if (pair.Key == "autoredirect")
                             {
-                                if (pair.Value.ToString() == "autoredirect")
+                                if (pair.Value == "autoredirect")
                                     app_conf_dict["autoredirect"] = "checked";
                                 continue;
                             }
                             else if (pair.Key == "encryptedassert")
                             {
-                                if (pair.Value.ToString() == "encryptedassert")
+                                if (pair.Value == "encryptedassert")
                                     app_conf_dict["encryptedassert"] = "checked";
                                 continue;
                             }
                             else if (pair.Key == "formsauthentication")
                             {
-                                if (pair.Value.ToString() == "formsauthentication")
+                                if (pair.Value == "formsauthentication")
                                     app_conf_dict["formsauthentication"] = "checked";
                                 continue;
                             }
@@ -252,7 +252,7 @@ namespace melroNix.saml.Utility
                                 }
                                 else
                                 {
-                                    app_conf_dict[pair.Key] = pair.Value.ToString();
+                                    app_conf_dict[pair.Key] = pair.Value;
                                     continue;
                                 }
                             }
@@ -264,8 +264,7 @@ namespace melroNix.saml.Utility
                         }
                         if (appslist_dict != null)
                         {
-                            string appslist_ = JsonConvert.SerializeObject(appslist_dict);
-                            utils.updateConfig("appslist", appslist_);
+                            utils.updateConfig("appslist", JsonConvert.SerializeObject(appslist_dict));
                         }
                     }
                     else
@@ -315,7 +314,7 @@ namespace melroNix.saml.Utility
                         }
                         else if (pair.Key == "loginbinding")
                         {
-                            if (pair.Value.ToString() == "http-redirect")
+                            if (pair.Value == "http-redirect")
                             {
                                 app_dict["http-redirect"] = "checked";
                                 app_dict["http-post"] = "";
@@ -329,7 +328,7 @@ namespace melroNix.saml.Utility
                         }
                         else if (pair.Key == "logoutbinding")
                         {
-                            if (pair.Value.ToString() == "logout-http-redirect")
+                            if (pair.Value == "logout-http-redirect")
                             {
                                 app_dict["logout-http-redirect"] = "checked";
                                 app_dict["logout-http-post"] = "";
@@ -371,8 +370,7 @@ namespace melroNix.saml.Utility
                     }
                     if (appslist_dict != null)
                     {
-                        string appslist_ = JsonConvert.SerializeObject(appslist_dict);
-                        utils.updateConfig("appslist", appslist_);
+                        utils.updateConfig("appslist", JsonConvert.SerializeObject(appslist_dict));
                     }
                 }
             }
@@ -434,12 +432,11 @@ namespace melroNix.saml.Utility
 
         public static Dictionary<string,string> getAppConfigfromIssuer(string issuer, HttpContext httpContext, IConfiguration configuration)
         {
-            LogWriter logWriter = new LogWriter(configuration);
             Utils utils = new Utils(configuration);
             string appslist = utils.getConfig("appslist");
             Dictionary<string,string> appslist_dict = null;
             Dictionary<string, string> app_conf_dict = null;
-            Dictionary<string, string> app_cong_kv = new Dictionary<string, string>();
+            Dictionary<string, string> app_conf_kv = new Dictionary<string, string>();
             if (!string.IsNullOrEmpty(appslist))
             {
                 appslist_dict = JsonConvert.DeserializeObject<Dictionary<string, string>>(appslist);
@@ -454,8 +451,8 @@ namespace melroNix.saml.Utility
                         }
                     if (app_conf_dict != null && app_conf_dict.ContainsKey("idp_issuer") && app_conf_dict["idp_issuer"] == issuer)
                     {
-                        app_cong_kv = new Dictionary<string, string>();
-                        app_cong_kv.Add(kv.Key, kv.Value);
+                        app_conf_kv = new Dictionary<string, string>();
+                        app_conf_kv.Add(kv.Key, kv.Value);
                         break;
                     }
 
@@ -463,7 +460,7 @@ namespace melroNix.saml.Utility
 
             }
             
-            return app_cong_kv;
+            return app_conf_kv;
         }
 
         /// <summary>
@@ -480,7 +477,6 @@ namespace melroNix.saml.Utility
                 foreach (KeyValuePair<string, string> pair in dict)
                 {
                     utils.updateConfig(pair.Key, pair.Value);
-                    continue;
                 }
             }
             httpContext.Response.ContentType = "text/html";
