@@ -40,12 +40,12 @@ namespace melroNix.saml.SAML
                     return;
                 }
                 httpContext.Response.ContentType = "text/html";
-                string token = "&";
+                string separator = "&";
                 if (!relaystate.Contains("?"))
                 {
-                    token = "?";
+                    separator = "?";
                 }
-                await httpContext.Response.WriteAsync("<script>window.location.replace('" + JavaScriptEncoder.Default.Encode(relaystate + token + "Error=Login_Failed&Message=Please_contact_your_adminstrator") + "');</script>");
+                await httpContext.Response.WriteAsync("<script>window.location.replace('" + JavaScriptEncoder.Default.Encode(relaystate + separator + "Error=Login_Failed&Message=Please_contact_your_adminstrator") + "');</script>");
                 return;
             }
             Dictionary<string, string> appconfig = saveconfig.getAppConfig(appid, httpContext, configuration);
@@ -82,9 +82,9 @@ namespace melroNix.saml.SAML
 
         public async Task sendhttpredirectrequest(string relaystate, Dictionary<string, string> appconfig)
         {
-            string str = CreateAuthRequest(appconfig);
+            string samlRequest = CreateAuthRequest(appconfig);
 
-            logger.LogWrite(LogLevel.SAMLLoginRequest, "SAML Request" + str);
+            logger.LogWrite(LogLevel.SAMLLoginRequest, "SAML Request" + samlRequest);
             string ssourl = "";
             if (appconfig.ContainsKey("ssourl"))
             {
@@ -98,8 +98,8 @@ namespace melroNix.saml.SAML
                 return;
             }
             string separator = ssourl.Contains("?") ? "&" : "?";
-            str = base64_encode(str);
-            string param = "SAMLRequest=" + WebUtility.UrlEncode(str) + "&RelayState=" + WebUtility.UrlEncode(relaystate);
+            samlRequest = deflate_base64_encode(samlRequest);
+            string param = "SAMLRequest=" + WebUtility.UrlEncode(samlRequest) + "&RelayState=" + WebUtility.UrlEncode(relaystate);
 
             param = ssourl + separator + param;
 
@@ -167,7 +167,7 @@ namespace melroNix.saml.SAML
 
             StringBuilder sb = new StringBuilder();
             sb.Append("<html>");
-            sb.AppendFormat("<body onload='document.forms[\"form\"].submit()'>");
+            sb.Append("<body onload='document.forms[\"form\"].submit()'>");
             sb.AppendFormat("<form name='form' action='{0}' method='post'>", WebUtility.HtmlEncode(ssourl));
             sb.AppendFormat("<input type='hidden' name='SAMLRequest' value='{0}'>", WebUtility.HtmlEncode(post_request_in64));
             sb.AppendFormat("<input type='hidden' name='RelayState' value='{0}'>", WebUtility.HtmlEncode(relayState));
@@ -181,7 +181,7 @@ namespace melroNix.saml.SAML
 
         }
 
-        public static string base64_encode(string xml)
+        public static string deflate_base64_encode(string xml)
         {
             byte[] bytes = Encoding.UTF8.GetBytes(xml);
             using (var output = new MemoryStream())

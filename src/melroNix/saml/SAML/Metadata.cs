@@ -21,7 +21,7 @@ namespace melroNix.saml.SAML
         {
             Utils util = new Utils(configuration);
             string configbaseurl = "";
-            string token = "";
+            string separator = "";
             if (string.IsNullOrEmpty(configbaseurl))
             {
                 configbaseurl = Utils.baseurl(httpContext);
@@ -29,7 +29,7 @@ namespace melroNix.saml.SAML
 
             if (!configbaseurl.EndsWith("/"))
             {
-                token = "/";
+                separator = "/";
             }
             string spissuer = saveconfig.GetSpecificIdPConfiguration(appid, "spissuer", configuration);
             spissuer = string.IsNullOrEmpty(spissuer) ? util.getConfig("spissuer") : spissuer;
@@ -44,12 +44,12 @@ namespace melroNix.saml.SAML
 
             if (string.IsNullOrEmpty(acsurl))
             {
-                acsurl = configbaseurl + token + "?ssoaction=acs";
+                acsurl = configbaseurl + separator + "?ssoaction=acs";
             }
 
             if (string.IsNullOrEmpty(spslourl))
             {
-                spslourl = configbaseurl + token + "?ssoaction=logout";
+                spslourl = configbaseurl + separator + "?ssoaction=logout";
             }
 
             // SP metadata
