@@ -35,7 +35,7 @@ namespace melroNix.saml.LoadViews
         /// </summary>
         public static AdminLoginModel getAdminLoginModel(HttpContext httpContext, IConfiguration configuration)
         {
-            melroNix.saml.Utility.Utils utils = new melroNix.saml.Utility.Utils(configuration);
+            Utils utils = new Utils(configuration);
             AdminLoginModel adminLoginModel = new AdminLoginModel();
             adminLoginModel.Admin_CustomerKey = utils.getConfig("admin_customer_key");
             adminLoginModel.Email = utils.getConfig("userid");
@@ -54,8 +54,7 @@ namespace melroNix.saml.LoadViews
         public static ViewDataDictionary GetAppListDataDictionary(string baseurl, string pageurl, string firstinstall, HttpContext httpContext, TrialLicense trialLicense, IConfiguration configuration)
         {
             
-            LogWriter _logger = new LogWriter(configuration);
-            melroNix.saml.Utility.Utils utils = new melroNix.saml.Utility.Utils(configuration);
+            Utils utils = new Utils(configuration);
             Dictionary<string, string> dict = new Dictionary<string, string>();
 
             // Stored apps list is a JSON object of string keys to string values. When the setting
@@ -71,7 +70,7 @@ namespace melroNix.saml.LoadViews
                 firstinstall = "false";
             }
 
-            AppListModel alm = new AppListModel
+            AppListModel appListModel = new AppListModel
             {
                 Baseurl = baseurl,
                 Pageurl = pageurl,
@@ -89,11 +88,11 @@ namespace melroNix.saml.LoadViews
 
             // The empty metadata provider and model state are enough to carry a model into a
             // manually rendered view.
-            ViewDataDictionary myViewBag = new ViewDataDictionary(new EmptyModelMetadataProvider(), new ModelStateDictionary())
+            ViewDataDictionary viewData = new ViewDataDictionary(new EmptyModelMetadataProvider(), new ModelStateDictionary())
             {
-                Model = alm
+                Model = appListModel
             };
-            return myViewBag;
+            return viewData;
         }
 
         
@@ -103,9 +102,9 @@ namespace melroNix.saml.LoadViews
         /// </summary>
         public static ViewDataDictionary getViewDatafromModel(object model)
         {
-            ViewDataDictionary myViewBag = new ViewDataDictionary(new EmptyModelMetadataProvider(), new ModelStateDictionary()); 
-            myViewBag.Model = model;
-            return myViewBag;
+            ViewDataDictionary viewData = new ViewDataDictionary(new EmptyModelMetadataProvider(), new ModelStateDictionary()); 
+            viewData.Model = model;
+            return viewData;
         }
     }
 }

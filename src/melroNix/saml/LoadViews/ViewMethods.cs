@@ -35,9 +35,9 @@ namespace melroNix.saml.LoadViews
                 // Empty route data and action descriptor, because the view is rendered outside the
                 // MVC controller pipeline.
                 ActionContext actionContext = new ActionContext(httpContext, new RouteData() { }, new ActionDescriptor() { });
-                ViewEngineResult routeResult = viewEngine.FindView(actionContext, viewName, false);
+                ViewEngineResult viewResult = viewEngine.FindView(actionContext, viewName, false);
 
-                if (routeResult.View == null)
+                if (viewResult.View == null)
                 {
                     logger.LogWrite(LogLevel.Admin + LogLevel.ViewRendering, "View Not Found");
                     return "Error Loading View, Message = View Not Found : " + viewName + "\nResolution = Please contact your Adminstrator";
@@ -51,11 +51,11 @@ namespace melroNix.saml.LoadViews
 
                 // Output goes to an in-memory StringWriter first, then is copied to the response
                 // in one write.
-                ViewContext viewContext = new ViewContext(actionContext, routeResult.View, viewData, new TempDataDictionary(httpContext, httpContext.RequestServices.GetRequiredService<ITempDataProvider>()), new StringWriter(), new HtmlHelperOptions());
+                ViewContext viewContext = new ViewContext(actionContext, viewResult.View, viewData, new TempDataDictionary(httpContext, httpContext.RequestServices.GetRequiredService<ITempDataProvider>()), new StringWriter(), new HtmlHelperOptions());
 
 
 
-                await routeResult.View.RenderAsync(viewContext);
+                await viewResult.View.RenderAsync(viewContext);
                 await httpContext.Response.WriteAsync(viewContext.Writer.ToString());
                 // An empty string tells the caller that rendering succeeded.
                 return "";
