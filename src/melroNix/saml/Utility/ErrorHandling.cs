@@ -164,7 +164,7 @@ namespace melroNix.saml.Utility
         /// </summary>
         public static Task LoadHtml(HttpContext httpContext, string code, string message, string resolution = "", Boolean enduser = false)
         {
-            string items = @"
+            string styles = @"
 <link href='https://unpkg.com/boxicons@2.1.1/css/boxicons.min.css' rel='stylesheet'>
 <style>
     .block {
@@ -227,7 +227,7 @@ namespace melroNix.saml.Utility
         <meta charset='UTF - 8'><meta http-equiv='X - UA - Compatible' content='IE = edge'>
         <meta name='viewport' content='width = device - width, initial - scale = 1.0'>
         <title></title>
-        " + items + @"
+        " + styles + @"
         "+backHandler+ @"
     </head>
     <body>

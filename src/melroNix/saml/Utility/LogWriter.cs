@@ -26,7 +26,7 @@ namespace melroNix.saml.Utility
             this.configuration = configuration;
         }
 
-        private string m_exePath = string.Empty;
+        private string logFilePath = string.Empty;
         public void LogWrite(string logLevel, string logMessage)
         {
             // Logging is controlled by configuration on every call: anything other than the exact
@@ -36,12 +36,12 @@ namespace melroNix.saml.Utility
             {
                 // The log file is placed in the process working directory, which depends on how
                 // the host was started.
-                m_exePath = Path.Combine(Directory.GetCurrentDirectory(), "melroNixlog.txt");
+                logFilePath = Path.Combine(Directory.GetCurrentDirectory(), "melroNixlog.txt");
                 try
                 {
                     // AppendText creates the file if it is missing and closes it after each entry.
                     // Any failure is swallowed, so logging can never break the request.
-                    using (StreamWriter w = File.AppendText(m_exePath))
+                    using (StreamWriter w = File.AppendText(logFilePath))
                     {
                         Log(logLevel + " " + logMessage, w);
                     }
@@ -70,8 +70,7 @@ namespace melroNix.saml.Utility
         {
             // The InnerException field holds the inner exception's full ToString, while InnerTrace
             // holds only its message, or is empty when there is no inner exception.
-            var str = $"Exception Type={ex.GetType()}\nMessage={ex.Message}\nStackTrace={ex.StackTrace}\nInnerException={ex.InnerException}\nInnerTrace={(ex.InnerException != null ? ex.InnerException.Message : string.Empty)}";
-            return str;
+            return $"Exception Type={ex.GetType()}\nMessage={ex.Message}\nStackTrace={ex.StackTrace}\nInnerException={ex.InnerException}\nInnerTrace={(ex.InnerException != null ? ex.InnerException.Message : string.Empty)}";
         }
         #endregion
     }
