@@ -10,7 +10,7 @@ using Xunit;
 namespace melroNix.saml.Tests
 {
     /// <summary>
-    /// The admin's first jobs through the example host: register, log in, log out, the dashboard.
+    /// The admin's first steps through the example host: register, log in, log out, the dashboard.
     /// </summary>
     public class AdminTests : HostTest, IClassFixture<ExampleHost>
     {

@@ -10,7 +10,7 @@ using Xunit;
 namespace melroNix.saml.Tests
 {
     /// <summary>
-    /// The dashboard's jobs through the example host: save the IdP and the SP settings, the SP
+    /// The dashboard's forms and links through the example host: save the IdP and the SP settings, the SP
     /// metadata, and SSO login, which today ends at the trial check.
     /// </summary>
     public class DashboardTests : HostTest, IClassFixture<ExampleHost>

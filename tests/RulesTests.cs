@@ -12,7 +12,7 @@ using Xunit;
 namespace melroNix.saml.Tests
 {
     /// <summary>
-    /// The rules the admin jobs rest on: the settings store, the password hash, the trial and the
+    /// The rules the admin pages rest on: the settings store, the password hash, the trial and the
     /// scheme selector.
     /// </summary>
     public class RulesTests : HostTest, IClassFixture<ExampleHost>

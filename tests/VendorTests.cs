@@ -11,7 +11,7 @@ using Vendor = stub::Vendor;
 namespace melroNix.saml.Tests
 {
     /// <summary>
-    /// The jobs that talk with the vendor's account service, here its stand-in: online registration,
+    /// The admin pages that talk with the vendor's account service, here its stand-in: online registration,
     /// the install notice, the support query and later registration.
     /// </summary>
     public class VendorTests : HostTest, IClassFixture<OnlineHost>
